@@ -1,0 +1,65 @@
+using System.Collections.ObjectModel;
+
+namespace GarteTo.DataModel.MsSql 
+{
+    public sealed class ColumnCollection : Collection<Column>
+    {
+        private readonly Table owner;
+
+        public ColumnCollection(Table owner)
+        {
+            this.owner = owner;
+        }
+
+        public Table Owner 
+        {
+            get {return owner;}
+        }
+
+        /// <summary>
+        /// Linear search by exact, case-sensitive name; returns null when no column matches.
+        /// </summary>
+        public Column this[string name]
+        {
+            get
+            {
+                foreach (Column column in Items)
+                {
+                    if (column.Name == name)
+                    {
+                        return column;
+                    }
+                }
+                return null;
+            }
+        }
+
+        protected override void InsertItem(int index, Column item)
+        {
+            base.InsertItem(index, item);
+
+            // Set after the base insert, so the column only belongs to the table once it is really
+            // in the list.
+            item.Table = owner;
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            // Cleared before removal because the item can no longer be reached by index
+            // afterwards.
+            this[index].Table = null;
+
+            base.RemoveItem(index);
+        }
+
+        /// <summary>
+        /// The column being replaced keeps its Table reference.
+        /// </summary>
+        protected override void SetItem(int index, Column item)
+        {
+            base.SetItem(index, item);
+
+            item.Table = owner;
+        }
+    }
+}

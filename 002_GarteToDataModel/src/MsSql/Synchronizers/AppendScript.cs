@@ -1,0 +1,5 @@
+namespace GarteTo.DataModel.MsSql.Synchronizers
+{
+	[ExcludeDocumentation]
+	public delegate void AppendScript<T>(Script script, T item);
+}

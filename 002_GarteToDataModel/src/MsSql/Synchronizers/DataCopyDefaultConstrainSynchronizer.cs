@@ -1,0 +1,14 @@
+namespace GarteTo.DataModel.MsSql.Synchronizers
+{
+	/// <summary>
+	/// Alter is done as drop then re-create.
+	/// </summary>
+	internal class DataCopyDefaultConstrainSynchronizer : DataCopyBaseConstrainSynchronizer<DataCopyDefaultConstrain>
+	{
+		internal override void BuildAlterScript()
+		{
+			BuildDropScript();
+			BuildCreateScript();
+		}
+	}
+}

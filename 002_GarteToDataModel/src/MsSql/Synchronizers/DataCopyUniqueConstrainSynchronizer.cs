@@ -1,0 +1,14 @@
+namespace GarteTo.DataModel.MsSql.Synchronizers
+{
+	/// <summary>
+	/// Alter is done as drop then re-create.
+	/// </summary>
+	internal class DataCopyUniqueConstrainSynchronizer : DataCopyBaseConstrainSynchronizer<DataCopyUniqueConstrain>
+	{
+		internal override void BuildAlterScript()
+		{
+			BuildDropScript();
+			BuildCreateScript();
+		}
+	}
+}

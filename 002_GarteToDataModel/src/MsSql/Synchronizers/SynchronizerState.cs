@@ -1,0 +1,22 @@
+namespace GarteTo.DataModel.MsSql.Synchronizers
+{
+	//--------------------------------
+	public enum SynchronizerState
+	{
+		#region Enum Elements
+		Equals,
+
+		//--------------------------------
+		Created,
+
+		//--------------------------------
+		Droped,
+
+		//--------------------------------
+		Altered,
+
+		//--------------------------------
+		ReCreated
+		#endregion
+	}
+}

@@ -1,0 +1,5 @@
+namespace GarteTo.DataModel.MsSql.Synchronizers
+{
+	[ExcludeDocumentation]
+	public delegate string ToStringConvertion<T>(T item);
+}

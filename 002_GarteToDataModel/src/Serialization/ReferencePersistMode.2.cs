@@ -1,0 +1,14 @@
+namespace GarteTo.DataModel.Serialization
+{
+    [ExcludeDocumentation]
+    //--------------------------------
+    public enum ReferencePersistMode
+    {
+        #region Enum Elements
+        Entity,
+
+        //--------------------------------
+        Reference
+        #endregion
+    }
+}
