@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing.Design;
-using GarteTo.DataModel.Core;
 using GarteTo.DataModel.Localization.Design;
 
 namespace GarteTo.DataModel.Localization

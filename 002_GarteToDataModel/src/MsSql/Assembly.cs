@@ -4,7 +4,6 @@ using System.Text;
 
 using GarteTo.DataModel.MsSql.Synchronizers;
 using GarteTo.DataModel.Serialization;
-using GarteTo.PropertyTools;
 
 namespace GarteTo.DataModel.MsSql
 {

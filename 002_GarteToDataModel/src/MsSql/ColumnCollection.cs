@@ -2,16 +2,16 @@ using System.Collections.ObjectModel;
 
 namespace GarteTo.DataModel.MsSql 
 {
-    public sealed class ColumnCollection : Collection<Column>
+    public sealed class ColumnCollection : Collection<ColumnBase>
     {
-        private readonly Table owner;
+        private readonly TableBase owner;
 
-        public ColumnCollection(Table owner)
+        public ColumnCollection(TableBase owner)
         {
             this.owner = owner;
         }
 
-        public Table Owner 
+        public TableBase Owner 
         {
             get {return owner;}
         }
@@ -19,11 +19,11 @@ namespace GarteTo.DataModel.MsSql
         /// <summary>
         /// Linear search by exact, case-sensitive name; returns null when no column matches.
         /// </summary>
-        public Column this[string name]
+        public ColumnBase this[string name]
         {
             get
             {
-                foreach (Column column in Items)
+                foreach (ColumnBase column in Items)
                 {
                     if (column.Name == name)
                     {
@@ -34,20 +34,20 @@ namespace GarteTo.DataModel.MsSql
             }
         }
 
-        protected override void InsertItem(int index, Column item)
+        protected override void InsertItem(int index, ColumnBase item)
         {
             base.InsertItem(index, item);
 
             // Set after the base insert, so the column only belongs to the table once it is really
             // in the list.
-            item.Table = owner;
+            item.Owner = owner;
         }
 
         protected override void RemoveItem(int index)
         {
             // Cleared before removal because the item can no longer be reached by index
             // afterwards.
-            this[index].Table = null;
+            this[index].Owner = null;
 
             base.RemoveItem(index);
         }
@@ -55,11 +55,11 @@ namespace GarteTo.DataModel.MsSql
         /// <summary>
         /// The column being replaced keeps its Table reference.
         /// </summary>
-        protected override void SetItem(int index, Column item)
+        protected override void SetItem(int index, ColumnBase item)
         {
             base.SetItem(index, item);
 
-            item.Table = owner;
+            item.Owner = owner;
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Data.SqlClient;
 using GarteTo.DataModel.MsSql.Synchronizers;
-using GarteTo.DataModel.MsSql.Design;
 using System.ComponentModel;
 using System.Windows.Forms.Design;
 using GarteTo.DataModel.Serialization;

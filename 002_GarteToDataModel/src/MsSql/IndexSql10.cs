@@ -31,6 +31,11 @@ namespace GarteTo.DataModel.MsSql
         {
             get { return this.indexFilter; }
             set { this.indexFilter = value; }
-        }		
+        }
+
+        internal override string FilterClause
+        {
+            get { return indexFilter == null ? null : indexFilter.Text; }
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Drawing.Design;
-using GarteTo.DataModel.Design;
 using GarteTo.DataModel.MsSql.Synchronizers;
 using GarteTo.DataModel.Serialization;
 

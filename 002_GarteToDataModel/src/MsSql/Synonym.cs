@@ -1,4 +1,3 @@
-using GarteTo.DataModel.MsSql.Design;
 using GarteTo.DataModel.MsSql.Synchronizers;
 using GarteTo.DataModel.Serialization;
 

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GarteTo.DataModel.Design;
 using GarteTo.DataModel.MsSql.Synchronizers;
 using GarteTo.DataModel.Serialization;
 

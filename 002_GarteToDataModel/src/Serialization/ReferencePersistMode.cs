@@ -10,6 +10,10 @@ namespace GarteTo.DataModel.Serialization
 		/// </summary>
 		Content,
 		/// <summary>
+		/// Another name of <see cref="Content"/>.
+		/// </summary>
+		Entity = Content,
+		/// <summary>
 		/// The value will not be saved (can be restored with the <see cref="XSerializer.ProcessDeserializedObject"/> method).
 		/// </summary>
 		None,

@@ -29,9 +29,14 @@ namespace GarteTo.DataModel.Serialization
 			this.referencePersistMode = referencePersistMode;
 		}
 
-		/// <summary>
-		/// Stored only; no member of this class reads it back.
-		/// </summary>
 		private ReferencePersistMode referencePersistMode;
+
+		/// <summary>
+		/// Gets the way the property value is saved.
+		/// </summary>
+		public ReferencePersistMode ReferenceMode
+		{
+			get { return referencePersistMode; }
+		}
 	}
 }

@@ -234,7 +234,7 @@ namespace GarteTo.DataModel.Serialization
 			return GetMetaType(target.GetType()).Properties;
 		}
 
-		private void SerializeObject(object target, XmlWriter writer, string tagName)
+		internal void SerializeObject(object target, XmlWriter writer, string tagName)
 		{
 			writer.WriteStartElement(tagName);
 			writer.WriteAttributeString("type", target.GetType().FullName);
@@ -263,7 +263,7 @@ namespace GarteTo.DataModel.Serialization
 					break;
 		}
 
-		private object DeserializeObject(XmlReader reader)
+		internal object DeserializeObject(XmlReader reader)
 		{
 			// Fails before any serializer runs if the type name cannot be resolved.
 			Type objType = TypeUtilities.FindType(reader.GetAttribute("type"));

@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.ComponentModel.Design;
-using GarteTo.DataModel.Core;
 using GarteTo.DataModel.Localization;
 using Button=System.Windows.Forms.Button;
 

@@ -1,4 +1,3 @@
-using GarteTo.DataModel.MsSql.Design;
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;

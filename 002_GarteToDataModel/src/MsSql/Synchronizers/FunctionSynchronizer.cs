@@ -34,6 +34,11 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
             Script script = NewDropScript(OldObject);
             script.AppendDrop(GetObjectTypeName(), OldObject.Schema.Name, OldObject.Name);
         }
+
+        protected override SynchronizerState GetStateAccordingAlterRealization()
+        {
+            return SynchronizerState.ReCreated;
+        }
     }
     
     internal sealed class FunctionSynchronizer : TextObjectSynchronizer<Function> 

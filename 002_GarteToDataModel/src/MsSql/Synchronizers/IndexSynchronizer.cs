@@ -4,6 +4,12 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 {
 	internal class IndexSynchronizer : StandardSynchronizer<Index>
 	{
+		private static string ColumnName(IndexColumn column)
+		{
+			return "[" + column.Column.Name.Replace("]", "]]") + "]" +
+				(column.Order == IndexColumnOrder.Descending ? " DESC" : " ASC");
+		}
+
 		internal override bool IsObjectEquals()
 		{
 			bool retVal;
@@ -25,7 +31,7 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 
 		internal override void BuildCreateScript()
 		{
-			Script script = NewCreateScript(NewObject.Table.GetAlterScript(Action));
+			Script script = NewCreateScript(NewObject);
 			script.Append("CREATE ");
 			// Flags are tested as bits, so an index can be both unique and clustered.
 			if((NewObject.IndexBehavior & IndexBehavior.Unique) > 0)
@@ -34,11 +40,10 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 				script.Append("CLUSTERED ");
 			else
 				script.Append("NONCLUSTERED ");
-			// Only the table name is emitted, without its schema.
-			script.Append("INDEX [" + NewObject.Name.Replace("]", "]]") + "] ON [");
-			script.Append(NewObject.Table.Name.Replace("]", "]]"));
-			script.Append("](");
-			script.Append(IndexColumn.ToScriptString(NewObject.Columns, true, NewObject.Options));
+			script.Append("INDEX [" + NewObject.Name.Replace("]", "]]") + "] ON ");
+			script.AppendName(NewObject.Table.Schema.Name, NewObject.Table.Name);
+			script.Append("(");
+			script.AppendList<IndexColumn>(NewObject.Columns, ColumnName);
 			script.Append(")");
 			if(!string.IsNullOrEmpty(NewObject.FilterClause))
 			{
@@ -51,7 +56,8 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 		{
 			// Ordered by the index itself, not by the table's alter script.
 			Script script = NewScript(ScriptSection.Drop, OldObject.DependenceOrder, true);
-			script.Append("DROP INDEX [" + OldObject.Name.Replace("]", "]]") + "] ON [" + OldObject.Table.Name.Replace("]", "]]") + "]");
+			script.Append("DROP INDEX [" + OldObject.Name.Replace("]", "]]") + "] ON ");
+			script.AppendName(OldObject.Table.Schema.Name, OldObject.Table.Name);
 		}
 
 		internal override void BuildAlterScript()

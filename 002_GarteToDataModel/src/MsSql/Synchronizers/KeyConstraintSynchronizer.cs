@@ -18,7 +18,7 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
         /// </summary>
         private static string StringConvertion(IndexColumn column)
         {
-            return (column.Order == ColumnSortOrder.Ascending) ?
+            return (column.Order == IndexColumnOrder.Ascending) ?
                 "[" + column.Column.Name + "] ASC" :
                 "[" + column.Column.Name + "] DESC";
         }

@@ -3,35 +3,14 @@ using System;
 namespace GarteTo.DataModel.MsSql.Synchronizers
 {
 	/// <summary>
-	/// Emitted as a table constraint rather than CREATE INDEX, while comparison stays as for
-	/// indexes.
+	/// Emitted as a table constraint; only the constraint keyword differs from a unique
+	/// constraint.
 	/// </summary>
-	internal class PrimaryKeySynchronizer : IndexSynchronizer
+	internal class PrimaryKeySynchronizer : KeyConstraintSynchronizer<PrimaryKey>
 	{
-		internal override void BuildCreateScript()
+		internal override string GetConstraintTypeName()
 		{
-			Script script = NewCreateScript(NewObject.Table.GetAlterScript(Action));
-			script.Append("ADD CONSTRAINT [" + NewObject.Name.Replace("]", "]]") + "] PRIMARY KEY");
-			if((NewObject.IndexBehavior & IndexBehavior.Clustered) > 0)
-				script.Append(" CLUSTERED");
-			else
-				script.Append(" NONCLUSTERED");
-            script.Append(" (");
-			script.Append(IndexColumn.ToScriptString(NewObject.Columns, true, NewObject.Options));
-			script.Append(")");
+			return "PRIMARY KEY";
 		}
-
-		/// <summary>
-		/// Dropped as a constraint, since a primary key cannot be removed with DROP INDEX.
-		/// </summary>
-		internal override void BuildDropScript()
-		{
-			Script script = NewDropScript(OldObject.Table.GetAlterScript(Action));
-			script.Append("DROP CONSTRAINT [" + OldObject.Name.Replace("]", "]]") + "]");
-		}
-
-        internal override void BuildAlterScript()
-        {
-        }
 	}
 }

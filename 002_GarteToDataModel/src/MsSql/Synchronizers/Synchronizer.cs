@@ -374,6 +374,15 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 			return string.Empty;
 		}
 
+		/// <summary>
+		/// The extended-property levels of an object in a schema, quotes doubled.
+		/// </summary>
+		internal static string GetSchemaLevels(string schemaName, string objectType, string objectName)
+		{
+			return "@level0type = N'SCHEMA', @level0name = N'" + schemaName.Replace("'", "''") +
+				"', @level1type = N'" + objectType + "', @level1name = N'" + objectName.Replace("'", "''") + "'";
+		}
+
 		internal virtual string GetObjectTypeString()
 		{
 			return string.Empty;

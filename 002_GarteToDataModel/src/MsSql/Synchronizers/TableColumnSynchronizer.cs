@@ -101,9 +101,10 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
                 tableSynchronizer = DatabaseBuilder.GetCorrespondingBuilder(OldObject.Owner) as TableSynchronizer;
             }
         
-            // Column scripts are skipped when the whole table is being created or dropped, because
-            // the table script already covers its columns.
-            BuildScriptsCore(tableSynchronizer.Action == SynchronizerAction.Create, tableSynchronizer.Action == SynchronizerAction.Drop);
+            // Column scripts are skipped when the whole table is being created, re-created or
+            // dropped, because the table script already covers its columns.
+            BuildScriptsCore(tableSynchronizer.Action == SynchronizerAction.Create || tableSynchronizer.Action == SynchronizerAction.ReCreate,
+                tableSynchronizer.Action == SynchronizerAction.Drop);
         }
 
         protected virtual void BuildScriptsCore(bool newTable, bool oldTable)

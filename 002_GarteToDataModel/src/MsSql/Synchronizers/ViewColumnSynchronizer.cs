@@ -6,6 +6,13 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
     {
         #region Synchronizer methods
 
+        /// <summary>
+        /// A view column has no script of its own; the view's text defines it.
+        /// </summary>
+        internal override void BuildScripts()
+        {
+        }
+
         internal override void CompareObjects()
         {
             // NewObject is checked first, so the state is Droped whenever NewObject is null, even

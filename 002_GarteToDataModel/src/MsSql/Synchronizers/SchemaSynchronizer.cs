@@ -1,0 +1,59 @@
+namespace GarteTo.DataModel.MsSql.Synchronizers
+{
+	/// <summary>
+	/// Creates and drops schemas; a new owner is given with ALTER AUTHORIZATION.
+	/// </summary>
+	internal sealed class SchemaSynchronizer : StandardSynchronizer<Schema>
+	{
+		internal override bool IsObjectEquals()
+		{
+			if (NewObject.Owner == null || OldObject.Owner == null)
+				return NewObject.Owner == OldObject.Owner;
+			return NewObject.IsEqualsTo(OldObject);
+		}
+
+		internal override void BuildCreateScript()
+		{
+			Script script = NewCreateScript(NewObject);
+			script.Append("CREATE SCHEMA ");
+			script.AppendName(NewObject.Name);
+			if (NewObject.Owner != null)
+			{
+				script.Append(" AUTHORIZATION ");
+				script.AppendName(NewObject.Owner.Name);
+			}
+		}
+
+		internal override void BuildDropScript()
+		{
+			Script script = NewDropScript(OldObject);
+			script.Append("DROP SCHEMA ");
+			script.AppendName(OldObject.Name);
+		}
+
+		internal override void BuildAlterScript()
+		{
+			Script script = NewCreateScript(NewObject);
+			script.Append("ALTER AUTHORIZATION ON SCHEMA::");
+			script.AppendName(NewObject.Name);
+			script.Append(" TO ");
+			script.AppendName(NewObject.Owner != null ? NewObject.Owner.Name : "dbo");
+		}
+
+		protected override SynchronizerState GetStateAccordingAlterRealization()
+		{
+			return SynchronizerState.Altered;
+		}
+
+		internal override string GetExtendedPropertyDefinition(bool isNewObject)
+		{
+			Schema schema = isNewObject ? NewObject : OldObject;
+			return "@level0type = N'SCHEMA', @level0name = N'" + schema.Name.Replace("'", "''") + "'";
+		}
+
+		internal override string GetObjectTypeString()
+		{
+			return "SCHEMA ::";
+		}
+	}
+}

@@ -1,0 +1,37 @@
+namespace GarteTo.DataModel.MsSql.Synchronizers
+{
+	/// <summary>
+	/// A view is created from its text; a changed text re-creates it.
+	/// </summary>
+	internal sealed class ViewSynchronizer : SchemaObjectSynchronizer<View>
+	{
+		public override void Init(DatabaseSynchronizer databaseBuilder, Element newObject, Element oldObject)
+		{
+			base.Init(databaseBuilder, newObject, oldObject);
+			Synchronizer.CreateSynchronizers<ColumnBase>(databaseBuilder, databaseBuilder.SynchronizerList,
+				NewObject != null ? NewObject.Columns : null,
+				OldObject != null ? OldObject.Columns : null, databaseBuilder.newBuilders, databaseBuilder.oldBuilders);
+		}
+
+		internal override string GetObjectTypeName()
+		{
+			return "VIEW";
+		}
+
+		internal override bool IsObjectEquals()
+		{
+			return NewObject.Text == OldObject.Text;
+		}
+
+		internal override void BuildCreateScript()
+		{
+			Script script = NewCreateScript(NewObject);
+			script.Append(NewObject.Text);
+		}
+
+		internal override string GetObjectTypeString()
+		{
+			return "OBJECT ::";
+		}
+	}
+}
