@@ -175,7 +175,7 @@ namespace GarteTo.DataModel.Licensing
                 else if (text[i] == '}')
                     break;
                 //--------------------------------
-                if (alphabet.IndexOf(text[i]) != -1)
+                if (start && alphabet.IndexOf(text[i]) != -1)
                     //--------------------------------
                     sb.Append(text[i]);
             }
@@ -270,7 +270,8 @@ namespace GarteTo.DataModel.Licensing
                 //--------------------------------
                 deformatter.SetHashAlgorithm("SHA1");
                 //--------------------------------
-                result = deformatter.VerifySignature(dataHash, sign);
+                // A missing signature fails here; Mono's verifier throws on an empty one.
+                result = sign.Length > 0 && deformatter.VerifySignature(dataHash, sign);
             }
 
             //--------------------------------
