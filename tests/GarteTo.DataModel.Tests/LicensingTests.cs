@@ -8,6 +8,7 @@ using Xunit;
 
 namespace GarteTo.DataModel.Tests
 {
+	[Collection("Dialogs")]
 	public class LicensingTests
 	{
 		private const string Key = "Name = Bob\r\nProduct=Schema Tool\nLicenseType=FULL\nExpirationDate=2010-01-31\nSupport=yes\n";

@@ -10,6 +10,7 @@ using Xunit;
 
 namespace GarteTo.DataModel.Tests
 {
+	[Collection("Dialogs")]
 	public class SerializationTests
 	{
 		private static Database Reload(Database database, SerializationMode mode)
