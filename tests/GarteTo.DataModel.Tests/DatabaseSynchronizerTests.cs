@@ -342,6 +342,48 @@ namespace GarteTo.DataModel.Tests
 		}
 
 		[Fact]
+		public void AReCreatedTableKeepsItsRows()
+		{
+			Database oldDatabase = Models.Build();
+			Database newDatabase = Models.Build();
+			foreach (Database database in new[] { oldDatabase, newDatabase })
+				Customer(database).DependOn.Add(new Dependency(database.Objects.GetElement<ScalarFunction>("Twice")));
+			newDatabase.Objects.GetElement<ScalarFunction>("Twice").Text += " ";
+			Customer(newDatabase).Columns.Add(new DataColumn("Email", new DataType.NVarChar(100), true));
+
+			string script = Sync(newDatabase, oldDatabase);
+
+			InOrder(script, "DROP INDEX [IX_Customer_Name]", "ALTER TABLE [dbo].[Orders] DROP CONSTRAINT [Customer]",
+				"EXEC sp_rename N'sales.Customer', N'Customer_old', N'OBJECT'",
+				"CREATE TABLE [sales].[Customer] (", "[Email] NVARCHAR(100) NULL )",
+				"SET IDENTITY_INSERT [sales].[Customer] ON",
+				"IF EXISTS(SELECT * FROM [sales].[Customer_old]) EXEC('INSERT INTO [sales].[Customer] ([Id], [Name], [Credit], [Phone], [Notes]) SELECT [Id], [Name], [Credit], [Phone], [Notes] FROM [sales].[Customer_old] WITH (HOLDLOCK TABLOCKX)')",
+				"SET IDENTITY_INSERT [sales].[Customer] OFF", "DROP TABLE [sales].[Customer_old]",
+				"ADD CONSTRAINT [PK_Customer]", "ADD CONSTRAINT [Customer] FOREIGN KEY", "CREATE NONCLUSTERED INDEX [IX_Customer_Name]",
+				"GRANT SELECT ON OBJECT ::[sales].[Customer] TO [clerk]", "sp_addextendedproperty @name = N'Caption'");
+			Assert.DoesNotContain("ADD [Email]", script);
+		}
+
+		[Fact]
+		public void XmlIndexesAndSchemaCollectionsAreScripted()
+		{
+			Database newDatabase = Models.Build();
+			Table customer = Customer(newDatabase);
+			XmlIndex primary = new XmlIndex("PXML_Notes", customer) { Primary = true, XmlColumn = customer.Columns["Notes"] };
+			newDatabase.Objects.Add(primary);
+			newDatabase.Objects.Add(new XmlIndex("XML_Notes_Path", customer) { XmlColumn = customer.Columns["Notes"], UsingXmlIndex = primary, IndexType = XmlIndexType.Path, FillFactor = 90 });
+
+			string script = Sync(newDatabase, Models.Build());
+			InOrder(script, "CREATE PRIMARY XML INDEX [PXML_Notes] ON [sales].[Customer]([Notes]) WITH(PAD_INDEX = OFF, SORT_IN_TEMPDB = OFF",
+				"CREATE XML INDEX [XML_Notes_Path] ON [sales].[Customer]([Notes])USING XML INDEX [PXML_Notes] FOR PATH WITH(PAD_INDEX = OFF, FILLFACTOR = 90,");
+			InOrder(Sync(Models.Build(), newDatabase), "DROP INDEX [XML_Notes_Path] ON [sales].[Customer]", "DROP INDEX [PXML_Notes] ON [sales].[Customer]");
+
+			Database database = Models.Build();
+			database.Objects.GetElement<XmlSchemaCollection>("OrderSchemas").Schema = database.Objects.GetElement<Schema>("sales");
+			InOrder(Sync(database, Models.Build()), "DROP XML SCHEMA COLLECTION [dbo].[OrderSchemas]", "CREATE XML SCHEMA COLLECTION [sales].[OrderSchemas]");
+		}
+
+		[Fact]
 		public void HandlersSeeTheSynchronizersAndTheScriptsInRunOrder()
 		{
 			Database newDatabase = Models.Build();

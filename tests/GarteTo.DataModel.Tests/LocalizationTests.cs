@@ -153,7 +153,7 @@ namespace GarteTo.DataModel.Tests
 			LocalizationBind bind = ((LocalizationBindCollection)result).GetBindByPropertyName("Text");
 			Assert.Equal("Forms.Title.Customers", bind.SectionName + "." + bind.StringName + "." + bind.DefaultValue);
 			Assert.Equal(1, host.Changes);
-			Assert.Equal(0, binds.Count);
+			Assert.Empty(binds);
 
 			Assert.Single(Answering(form => form.DialogResult = DialogResult.Cancel, () => result = editor.EditValue(host, host, binds)));
 			Assert.Same(binds, result);
