@@ -90,6 +90,7 @@ namespace GarteTo.DataModel.Tests
 		{
 			Assert.ThrowsAny<System.Xml.XmlException>(() => XSerializationManager.Read(new StringReader("not xml")));
 			Assert.Throws<GarteTo.DataModel.Serialization.SerializationException>(() => XSerializationManager.Read(new StringReader("<root type=\"No.Such.Type\" id=\"1\"/>")));
+			Assert.Throws<GarteTo.DataModel.Serialization.SerializationException>(() => XSerializationManager.Read(new StringReader("<model/>")));
 			Assert.Throws<GarteTo.DataModel.Serialization.SerializationException>(() => XSerializationManager.Read(new StringReader(
 				"<root type=\"GarteTo.DataModel.MsSql.Database\" id=\"1\"><Unknown type=\"System.String\" value=\"x\"/></root>")));
 		}
