@@ -53,7 +53,7 @@ namespace GarteTo.DataModel.MsSql
         }
 
         /// <summary>
-        /// The column being replaced keeps its Table reference.
+        /// The column being replaced keeps its Owner reference.
         /// </summary>
         protected override void SetItem(int index, ColumnBase item)
         {
