@@ -38,7 +38,7 @@ namespace GarteTo.DataModel.Serialization
 			else if (typeof(IList).IsAssignableFrom(type))
 				serializer = new ListSerializer();
 			else
-				serializer = new ObjectSerializer(new ArrayList(properties.Values).ToArray(typeof(MetaProperty)) as MetaProperty[]);
+				serializer = new ObjectSerializer(properties);
 		}
 
 		public XSerializer Serializer

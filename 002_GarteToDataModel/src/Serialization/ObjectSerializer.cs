@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -10,12 +11,16 @@ namespace GarteTo.DataModel.Serialization
 	/// </summary>
 	internal sealed class ObjectSerializer : XSerializer
 	{
+		private readonly Hashtable byName;
 		private readonly List<MetaProperty> properties = new List<MetaProperty>();
 
-		public ObjectSerializer(IEnumerable<MetaProperty> properties)
+		/// <param name="byName">Property name to MetaProperty.</param>
+		public ObjectSerializer(Hashtable byName)
 		{
-			this.properties.AddRange(properties);
-			this.properties.Sort(delegate(MetaProperty a, MetaProperty b) { return string.CompareOrdinal(a.Name, b.Name); });
+			this.byName = byName;
+			foreach (MetaProperty property in byName.Values)
+				properties.Add(property);
+			properties.Sort(delegate(MetaProperty a, MetaProperty b) { return string.CompareOrdinal(a.Name, b.Name); });
 		}
 
 		public override XSerializeMode GetSerializeMode()
@@ -54,16 +59,13 @@ namespace GarteTo.DataModel.Serialization
 		{
 			if (target == null)
 				target = Activator.CreateInstance(type, true);
-			Dictionary<string, MetaProperty> byName = new Dictionary<string, MetaProperty>();
-			foreach (MetaProperty property in properties)
-				byName[property.Name] = property;
-
 			MetaProperty meta;
 			if (reader.MoveToFirstAttribute())
 			{
 				do
 				{
-					if (!byName.TryGetValue(reader.LocalName, out meta))
+					meta = (MetaProperty)byName[reader.LocalName];
+					if (meta == null)
 						continue;
 					if (meta.ReferenceMode == ReferencePersistMode.Reference)
 						manager.AddPendingReference(target, meta, int.Parse(reader.Value));
@@ -79,7 +81,8 @@ namespace GarteTo.DataModel.Serialization
 			{
 				if (reader.NodeType != XmlNodeType.Element)
 					continue;
-				if (!byName.TryGetValue(reader.LocalName, out meta))
+				meta = (MetaProperty)byName[reader.LocalName];
+				if (meta == null)
 					throw new SerializationException(target, type, reader.LocalName, null, "Unknown property " + reader.LocalName + ".");
 				if (meta.PropertyInfo.CanWrite)
 					meta.SetValue(target, manager.DeserializeObject(reader));

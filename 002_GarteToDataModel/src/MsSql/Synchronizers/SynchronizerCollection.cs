@@ -8,11 +8,6 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 	/// </summary>
 	public sealed class SynchronizerCollection<T> : CollectionBase, IEnumerable<T> where T : Synchronizer
 	{
-		public T this[int index]
-		{
-			get { return (T)List[index]; }
-		}
-
 		public new IEnumerator<T> GetEnumerator()
 		{
 			foreach (T item in List)

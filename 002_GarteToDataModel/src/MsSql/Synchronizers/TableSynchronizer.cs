@@ -12,9 +12,17 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 		public override void Init(DatabaseSynchronizer databaseBuilder, Element newObject, Element oldObject)
 		{
 			base.Init(databaseBuilder, newObject, oldObject);
+			CreateColumnSynchronizers(databaseBuilder, NewObject, OldObject);
+		}
+
+		/// <summary>
+		/// The column synchronizers of a table or view join the database builder's list.
+		/// </summary>
+		internal static void CreateColumnSynchronizers(DatabaseSynchronizer databaseBuilder, TableBase newTable, TableBase oldTable)
+		{
 			Synchronizer.CreateSynchronizers<ColumnBase>(databaseBuilder, databaseBuilder.SynchronizerList,
-				NewObject != null ? NewObject.Columns : null,
-				OldObject != null ? OldObject.Columns : null, databaseBuilder.newBuilders, databaseBuilder.oldBuilders);
+				newTable != null ? newTable.Columns : null,
+				oldTable != null ? oldTable.Columns : null, databaseBuilder.newBuilders, databaseBuilder.oldBuilders);
 		}
 
 		/// <summary>

@@ -98,7 +98,7 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 			script.Append(securableSynchronizer.GetObjectTypeString());
 			script.Append(securable.FullName);
 			script.Append(preposition);
-			script.AppendName(NewObject != null ? NewObject.Name : OldObject.Name);
+			script.AppendName(NewObject.Name);
 		}
 
 		protected override SynchronizerState GetStateAccordingAlterRealization()

@@ -8,9 +8,7 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 		public override void Init(DatabaseSynchronizer databaseBuilder, Element newObject, Element oldObject)
 		{
 			base.Init(databaseBuilder, newObject, oldObject);
-			Synchronizer.CreateSynchronizers<ColumnBase>(databaseBuilder, databaseBuilder.SynchronizerList,
-				NewObject != null ? NewObject.Columns : null,
-				OldObject != null ? OldObject.Columns : null, databaseBuilder.newBuilders, databaseBuilder.oldBuilders);
+			TableSynchronizer.CreateColumnSynchronizers(databaseBuilder, NewObject, OldObject);
 		}
 
 		internal override string GetObjectTypeName()
