@@ -237,7 +237,66 @@ namespace GarteTo.DataModel.Tests
 			Assert.Contains("GRANT EXECUTE ON OBJECT ::[dbo].[Twice] TO [clerk]", script);
 			Assert.Contains("DENY ALTER ON SCHEMA ::sales TO [clerk]", script);
 			Assert.DoesNotContain("SELECT ON", script);
+			Assert.DoesNotContain("TemporaryUser", script);
 			Assert.Throws<ArgumentException>(() => clerk.Permissions.AddPermission(Customer(newDatabase), GrantAction.None, GrantMode.Grant));
+		}
+
+		[Fact]
+		public void ASchemaIsHeldByATemporaryUserWhileItsOwnerIsDropped()
+		{
+			Database oldDatabase = Models.Build();
+			User auditor = new User("auditor");
+			oldDatabase.Objects.Add(auditor);
+			oldDatabase.Objects.GetElement<Schema>("sales").Owner = auditor;
+			Database newDatabase = Models.Build();
+			User keeper = new User("keeper");
+			newDatabase.Objects.Add(keeper);
+			newDatabase.Objects.GetElement<Schema>("sales").Owner = keeper;
+
+			string[] steps = { "CREATE USER [GarteTowareTemporaryUser] WITHOUT LOGIN", "ALTER AUTHORIZATION ON SCHEMA::[sales] TO GarteTowareTemporaryUser",
+				"DROP USER [auditor]", "CREATE USER [keeper] WITHOUT LOGIN", "ALTER AUTHORIZATION ON SCHEMA::[sales] TO [keeper]", "DROP USER [GarteTowareTemporaryUser]" };
+			string script = Sync(newDatabase, oldDatabase);
+			InOrder(script, steps);
+			Assert.Equal(1, script.Split(new[] { "CREATE USER [GarteTowareTemporaryUser]" }, StringSplitOptions.None).Length - 1);
+
+			newDatabase.Objects.Remove(keeper);
+			User windowsAuditor = new User("auditor") { UserType = UserType.WindowsUser };
+			newDatabase.Objects.Add(windowsAuditor);
+			newDatabase.Objects.GetElement<Schema>("sales").Owner = windowsAuditor;
+			script = Sync(newDatabase, oldDatabase);
+			InOrder(script, steps[0], steps[1], "DROP USER [auditor]", "CREATE USER [auditor]", "ALTER AUTHORIZATION ON SCHEMA::[sales] TO [auditor]", steps[5]);
+			Assert.DoesNotContain("SCHEMA [sales]", script);
+		}
+
+		[Fact]
+		public void GrantOptionsAreTakenBackWithCascade()
+		{
+			Database oldDatabase = Models.Build();
+			oldDatabase.Objects.GetElement<User>("clerk").Permissions.AddPermission(Customer(oldDatabase), GrantAction.Update, GrantMode.GrantWithGrantOption);
+			Database newDatabase = Models.Build();
+			User clerk = newDatabase.Objects.GetElement<User>("clerk");
+
+			clerk.Permissions.AddPermission(Customer(newDatabase), GrantAction.Update, GrantMode.Grant);
+			Assert.Contains("REVOKE GRANT OPTION FOR UPDATE ON OBJECT ::[sales].[Customer] FROM [clerk] CASCADE", Sync(newDatabase, oldDatabase));
+			clerk.Permissions.RevokePermission(Customer(newDatabase), GrantAction.Update);
+			Assert.Contains("REVOKE UPDATE ON OBJECT ::[sales].[Customer] FROM [clerk] CASCADE", Sync(newDatabase, oldDatabase));
+			clerk.Permissions.AddPermission(Customer(newDatabase), GrantAction.Update, GrantMode.Deny);
+			Assert.Contains("DENY UPDATE ON OBJECT ::[sales].[Customer] TO [clerk] CASCADE", Sync(newDatabase, oldDatabase));
+		}
+
+		[Fact]
+		public void PlainIndexesAreCreatedAndReCreatedWhenTheirKindChanges()
+		{
+			Database oldDatabase = Models.Build();
+			Database newDatabase = Models.Build();
+			Index plain = new Index("IX_Customer_Credit", Customer(newDatabase));
+			plain.Columns.Add(new IndexColumn(Customer(newDatabase).Columns["Credit"]));
+			newDatabase.Objects.Add(plain);
+			newDatabase.Objects.GetElement<IndexSql10>("IX_Customer_Name").IndexBehavior = IndexBehavior.Unique;
+
+			string script = Sync(newDatabase, oldDatabase);
+			Assert.Contains("CREATE NONCLUSTERED INDEX [IX_Customer_Credit] ON [sales].[Customer]([Credit] ASC)", script);
+			InOrder(script, "DROP INDEX [IX_Customer_Name] ON [sales].[Customer]", "CREATE UNIQUE NONCLUSTERED INDEX [IX_Customer_Name]");
 		}
 
 		[Fact]
@@ -272,6 +331,12 @@ namespace GarteTo.DataModel.Tests
 			string script = Sync(newDatabase, oldDatabase);
 			InOrder(script, "DROP FUNCTION [dbo].[Distance]", "DROP ASSEMBLY [Geo]", "CREATE ASSEMBLY [Geo]", "CREATE FUNCTION [dbo].[Distance]");
 			Assert.Throws<System.IO.FileNotFoundException>(() => new Assembly("x").LoadContent(path + ".missing"));
+
+			foreach (Database database in new[] { oldDatabase, newDatabase })
+				database.Objects.Add(new Assembly("Plain") { Content = "00" });
+			Assert.DoesNotContain("[Plain]", Sync(newDatabase, oldDatabase));
+			newDatabase.Objects.GetElement<Assembly>("Plain").Owner = newDatabase.Objects.GetElement<User>("dbo");
+			InOrder(Sync(newDatabase, oldDatabase), "DROP ASSEMBLY [Plain]", "CREATE ASSEMBLY [Plain] AUTHORIZATION [dbo]");
 		}
 
 		[Fact]
@@ -305,6 +370,7 @@ namespace GarteTo.DataModel.Tests
 			Assert.EndsWith("ENABLE TRIGGER [Audit] ON DATABASE" + Environment.NewLine + "GO" + Environment.NewLine, script);
 			Assert.DoesNotContain("ENABLE TRIGGER Audit", script);
 			Assert.DoesNotContain("ENABLE TRIGGER [Off]", script);
+			Assert.Equal(string.Empty, Sync(newDatabase, newDatabase));
 			Assert.Contains("DROP TRIGGER [Audit] ON DATABASE", Sync(Models.Build(), newDatabase));
 		}
 

@@ -130,6 +130,8 @@ namespace GarteTo.DataModel.Tests
 			LocalizationBindCollection copy = (LocalizationBindCollection)collection.Invoke();
 			Assert.Same(provider, copy.Provider);
 			Assert.Equal(new[] { "Text", "Caption" }, copy.Cast<LocalizationBind>().Select(b => b.ProperyName));
+			copy.Remove(new LocalizationBind("Forms", "Title", "Tag", "Form1"));
+			Assert.Equal(2, copy.Count);
 		}
 
 		[Fact]

@@ -97,7 +97,8 @@ namespace GarteTo.DataModel.Localization
         public void Remove(LocalizationBind value)
         {
             // Removing an item that is not present does nothing.
-            this.List.Remove(value);
+            if (this.Contains(value))
+                this.List.Remove(value);
         }
         /// <summary>
         /// Вставляет в коллекцию новый элемент

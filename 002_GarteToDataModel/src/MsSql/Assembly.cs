@@ -111,11 +111,12 @@ namespace GarteTo.DataModel.MsSql
         /// </returns>
         public bool IsEqualTo(Assembly assembly)
         {
-            // Owner is dereferenced without a null check, so this throws when this assembly has no
-            // owner. Content is compared as the exact hex string, so both sides must come from the
-            // same encoding (lowercase, two digits per byte).
+            // Two missing owners are equal; one missing owner is a difference. Content is compared
+            // as the exact hex string, so both sides must come from the same encoding (lowercase,
+            // two digits per byte).
             return (this.Name == assembly.Name && this.Content == assembly.Content &&
-                this.Owner.IsEqualsTo(assembly.Owner) && this.PermissionSet == assembly.PermissionSet);
+                (this.Owner == null || assembly.Owner == null ? this.Owner == assembly.Owner : this.Owner.IsEqualsTo(assembly.Owner)) &&
+                this.PermissionSet == assembly.PermissionSet);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using GarteTo.DataModel.MsSql.Synchronizers;
 using GarteTo.DataModel.Serialization;
 
 namespace GarteTo.DataModel.MsSql
@@ -7,6 +8,7 @@ namespace GarteTo.DataModel.MsSql
 	/// <summary>
 	/// A relational index on columns of a table or view.
 	/// </summary>
+	[Synchronizer(typeof(IndexSynchronizer))]
 	public class Index : IndexBase
 	{
 		private IndexColumnCollection columns = new IndexColumnCollection();

@@ -20,6 +20,12 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 		internal Dictionary<Element, Synchronizer> oldBuilders = new Dictionary<Element, Synchronizer>();
 
 		/// <summary>
+		/// Set by a schema whose old owner is dropped or re-created: the script then creates the
+		/// temporary user that holds the schema meanwhile, and drops it at the end.
+		/// </summary>
+		internal bool TemporaryUserNeeded;
+
+		/// <summary>
 		/// Raised after the objects are compared and before scripts are built.
 		/// </summary>
 		public event EventHandler<DatabaseUpdatingEventArgs> DatabaseUpdating;
@@ -75,6 +81,7 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 			scripts.Clear();
 			newBuilders.Clear();
 			oldBuilders.Clear();
+			TemporaryUserNeeded = false;
 
 			// One counter over the old model, then the new one, so new elements sort after old.
 			int number = 0;
@@ -111,7 +118,12 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 			foreach (Synchronizer synchronizer in synchronizers)
 				synchronizer.SynchronizeExtendedProperties(synchronizer.NeedSynchronizing);
 
-			if (Options.DisableDdlTriggers && newDatabase != null)
+			if (TemporaryUserNeeded)
+			{
+				scripts.Add(ScriptFactory.CreateTemporaryUser());
+				scripts.Add(ScriptFactory.DropTemporaryUser());
+			}
+			if (Options.DisableDdlTriggers && newDatabase != null && scripts.Any(s => s.GetText().Length > 0))
 			{
 				scripts.Add(ScriptFactory.DisableAllDdlTriggers());
 				foreach (DdlTrigger trigger in newDatabase.Objects.GetElements<DdlTrigger>())

@@ -14,6 +14,7 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 		{
 			bool retVal;
 			retVal=IsIndexColumnsEquals(NewObject.Columns, OldObject.Columns)
+				&& NewObject.IndexBehavior == OldObject.IndexBehavior
 				&& NewObject.Table.Name == OldObject.Table.Name
 				&& CompareSchemas(NewObject.Table, OldObject.Table);
 			// Empty and null filters count as equal; other filters compare case-insensitively.

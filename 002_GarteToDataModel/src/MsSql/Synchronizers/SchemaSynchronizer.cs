@@ -31,8 +31,24 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 			script.AppendName(OldObject.Name);
 		}
 
+		/// <summary>
+		/// A schema is kept when its owner is re-created, and given to that owner again.
+		/// </summary>
+		internal override SynchronizerAction PrepareCore()
+		{
+			SynchronizerAction action = base.PrepareCore();
+			return action == SynchronizerAction.ReCreate ? SynchronizerAction.Alter : action;
+		}
+
 		internal override void BuildAlterScript()
 		{
+			Synchronizer oldOwner = OldObject.Owner != null ? DatabaseBuilder.GetCorrespondingBuilder(OldObject.Owner) : null;
+			if (oldOwner != null && (oldOwner.Action == SynchronizerAction.Drop || oldOwner.Action == SynchronizerAction.ReCreate))
+			{
+				// The temporary user holds the schema from before its old owner is dropped.
+				NewDropScript(OldObject).Append(ScriptFactory.GetAlterAuthorizationOnSchema("[" + OldObject.Name.Replace("]", "]]") + "]"));
+				DatabaseBuilder.TemporaryUserNeeded = true;
+			}
 			Script script = NewCreateScript(NewObject);
 			script.Append("ALTER AUTHORIZATION ON SCHEMA::");
 			script.AppendName(NewObject.Name);

@@ -66,10 +66,21 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 					oldGrants.Remove(key);
 					if (known && oldMode == grant.Mode && !recreated)
 						continue;
+					// A permission granted WITH GRANT OPTION is taken back with CASCADE.
+					bool cascade = known && oldMode == GrantMode.GrantWithGrantOption && !recreated;
 					Script script = NewScript(ScriptSection.Create, int.MaxValue - 1, false);
-					script.Append(grant.Mode == GrantMode.Deny ? "DENY " : "GRANT ");
-					AppendPermission(script, grant.Action, securable, permission.Securable, " TO ");
-					script.AppendIf(grant.Mode == GrantMode.GrantWithGrantOption, " WITH GRANT OPTION");
+					if (cascade && grant.Mode == GrantMode.Grant)
+					{
+						script.Append("REVOKE GRANT OPTION FOR ");
+						AppendPermission(script, grant.Action, securable, permission.Securable, " FROM ");
+					}
+					else
+					{
+						script.Append(grant.Mode == GrantMode.Deny ? "DENY " : "GRANT ");
+						AppendPermission(script, grant.Action, securable, permission.Securable, " TO ");
+						script.AppendIf(grant.Mode == GrantMode.GrantWithGrantOption, " WITH GRANT OPTION");
+					}
+					script.AppendIf(cascade, " CASCADE");
 				}
 			}
 
@@ -87,6 +98,7 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 					Script script = NewScript(ScriptSection.Drop, int.MaxValue - 1, true);
 					script.Append("REVOKE ");
 					AppendPermission(script, grant.Action, securable, permission.Securable, " FROM ");
+					script.AppendIf(grant.Mode == GrantMode.GrantWithGrantOption, " CASCADE");
 				}
 			}
 		}
