@@ -162,8 +162,8 @@ namespace GarteTo.DataModel
             }
             else
             {
-                // Value types are built through the type initializer instead of a constructor.
-                obj = type.TypeInitializer.Invoke( null );
+                // Value types start from their default value, boxed so the properties below can be set.
+                obj = Activator.CreateInstance( type );
             }
 
             PropertyInfo[] properties = type.GetProperties();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GarteTo.DataModel.MsSql;
 using GarteTo.DataModel.MsSql.Synchronizers;
+using GarteTo.DataModel.Serialization;
 using Xunit;
 
 namespace GarteTo.DataModel.Tests
@@ -272,7 +273,8 @@ namespace GarteTo.DataModel.Tests
 		public void GrantOptionsAreTakenBackWithCascade()
 		{
 			Database oldDatabase = Models.Build();
-			oldDatabase.Objects.GetElement<User>("clerk").Permissions.AddPermission(Customer(oldDatabase), GrantAction.Update, GrantMode.GrantWithGrantOption);
+			// Another instance of the same table joins the permissions of the first.
+			oldDatabase.Objects.GetElement<User>("clerk").Permissions.AddPermission(new Table("Customer", Customer(oldDatabase).Schema), GrantAction.Update, GrantMode.GrantWithGrantOption);
 			Database newDatabase = Models.Build();
 			User clerk = newDatabase.Objects.GetElement<User>("clerk");
 
@@ -398,6 +400,9 @@ namespace GarteTo.DataModel.Tests
 			Customer(newDatabase).ExtendedProperties.Add(new ExtendedProperty("Owner", "Sales's"));
 			Customer(oldDatabase).ExtendedProperties.Add(new ExtendedProperty("Old", "x"));
 			((InParameter)newDatabase.Objects.GetElement<ScalarFunction>("Twice").Parameters[0]).ExtendedProperties.Add(new ExtendedProperty("Doc", "value"));
+			foreach (Database database in new[] { oldDatabase, newDatabase })
+				database.Objects.Add(new StoredProcedure("ListOrders", "CREATE PROCEDURE [dbo].[ListOrders] AS SELECT 1") { Schema = database.Objects.GetElement<Schema>("dbo") });
+			newDatabase.Objects.GetElement<StoredProcedure>("ListOrders").ExtendedProperties.Add(new ExtendedProperty("Doc", "list"));
 
 			string script = Sync(newDatabase, oldDatabase);
 
@@ -405,6 +410,7 @@ namespace GarteTo.DataModel.Tests
 			Assert.Contains("EXEC sys.sp_addextendedproperty @name = N'Owner', @value = N'Sales''s'", script);
 			Assert.Contains("EXEC sys.sp_dropextendedproperty @name = N'Old', @level0type = N'SCHEMA'", script);
 			Assert.Contains("@name = N'Doc', @value = N'value', @level0type = N'SCHEMA', @level0name = N'dbo', @level1type = N'FUNCTION', @level1name = N'Twice', @level2type = N'PARAMETER', @level2name = N'@x'", script);
+			Assert.Contains("@name = N'Doc', @value = N'list', @level0type = N'SCHEMA', @level0name = N'dbo', @level1type = N'PROCEDURE', @level1name = N'ListOrders'", script);
 		}
 
 		[Fact]
@@ -443,6 +449,13 @@ namespace GarteTo.DataModel.Tests
 			InOrder(script, "CREATE PRIMARY XML INDEX [PXML_Notes] ON [sales].[Customer]([Notes]) WITH(PAD_INDEX = OFF, SORT_IN_TEMPDB = OFF",
 				"CREATE XML INDEX [XML_Notes_Path] ON [sales].[Customer]([Notes])USING XML INDEX [PXML_Notes] FOR PATH WITH(PAD_INDEX = OFF, FILLFACTOR = 90,");
 			InOrder(Sync(Models.Build(), newDatabase), "DROP INDEX [XML_Notes_Path] ON [sales].[Customer]", "DROP INDEX [PXML_Notes] ON [sales].[Customer]");
+
+			Database changed = (Database)XSerializationManager.Clone(newDatabase);
+			XmlIndex path = changed.Objects.GetElement<XmlIndex>("XML_Notes_Path");
+			path.IndexType = XmlIndexType.Value;
+			InOrder(Sync(changed, newDatabase), "DROP INDEX [XML_Notes_Path]", "USING XML INDEX [PXML_Notes] FOR VALUE");
+			changed.Objects[changed.Objects.IndexOf(path)] = new XmlIndex("XML_Notes_Path", Customer(changed)) { XmlColumn = path.XmlColumn, UsingXmlIndex = path.UsingXmlIndex, IndexType = XmlIndexType.Property };
+			InOrder(Sync(changed, newDatabase), "DROP INDEX [XML_Notes_Path]", "USING XML INDEX [PXML_Notes] FOR PROPERTY");
 
 			Database database = Models.Build();
 			database.Objects.GetElement<XmlSchemaCollection>("OrderSchemas").Schema = database.Objects.GetElement<Schema>("sales");

@@ -27,10 +27,14 @@ namespace GarteTo.DataModel.Localization
 				if (nextKey == null)
 					nextKey = currentKey.CreateSubKey(keyHierarchy[i]);
 
+				// Each opened level is closed once the next one is open.
+				if (i > 0)
+					currentKey.Close();
 				currentKey = nextKey;
 			}
 
 			currentKey.SetValue(keyName, value);
+			currentKey.Close();
 		}
 
 		/// <summary>
@@ -50,13 +54,21 @@ namespace GarteTo.DataModel.Localization
 			for (int i=0; i<keyHierarchy.Length; i++)
 			{
 				if (currentKey != null)
-					currentKey = currentKey.OpenSubKey(keyHierarchy[i]);
+				{
+					RegistryKey nextKey = currentKey.OpenSubKey(keyHierarchy[i]);
+					if (i > 0)
+						currentKey.Close();
+					currentKey = nextKey;
+				}
 				else
 					return retValue;
 			}
 
 			if (currentKey != null)
+			{
 				retValue = (string)currentKey.GetValue(keyName, "");
+				currentKey.Close();
+			}
 
 			return retValue;
 		}
@@ -75,11 +87,18 @@ namespace GarteTo.DataModel.Localization
 				if (currentKey == null)
 					break;
 
-				currentKey = currentKey.OpenSubKey(keyHierarchy[i]);
+				RegistryKey nextKey = currentKey.OpenSubKey(keyHierarchy[i]);
+				if (i > 0)
+					currentKey.Close();
+				currentKey = nextKey;
 			}
 
 			if (currentKey != null)
-				return currentKey.GetValueNames();
+			{
+				string[] names = currentKey.GetValueNames();
+				currentKey.Close();
+				return names;
+			}
 			else
 				return new string[0];
 		}

@@ -53,13 +53,23 @@ namespace GarteTo.DataModel.MsSql
         }
 
         /// <summary>
-        /// The column being replaced keeps its Owner reference.
+        /// The column being replaced loses its Owner reference.
         /// </summary>
         protected override void SetItem(int index, ColumnBase item)
         {
+            this[index].Owner = null;
             base.SetItem(index, item);
 
             item.Owner = owner;
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (ColumnBase column in Items)
+            {
+                column.Owner = null;
+            }
+            base.ClearItems();
         }
     }
 }

@@ -151,9 +151,9 @@ namespace GarteTo.DataModel.MsSql
 			foreach (DatabaseObject element in this)
 			{
 				ISchemaObject schemaObj = element as ISchemaObject;
-				// Unlike GetObject, an object with a null Schema throws here, and an empty schema
-				// name does not act as a wildcard.
-				if (schemaObj != null && schemaObj.Schema.Name == schemaName && schemaObj.Name == objectName)
+				// Objects without a schema are skipped, and unlike GetObject an empty schema name
+				// does not act as a wildcard.
+				if (schemaObj != null && schemaObj.Schema != null && schemaObj.Schema.Name == schemaName && schemaObj.Name == objectName)
 					return schemaObj;
 			}
 
@@ -193,6 +193,26 @@ namespace GarteTo.DataModel.MsSql
 			// index afterwards.
 			this[index].Database = null;
 			base.RemoveItem(index);
+		}
+
+		/// <summary>
+		/// The replaced object loses this database as its owner and the new one gets it.
+		/// </summary>
+		protected override void SetItem(int index, DatabaseObject item)
+		{
+			this[index].Database = null;
+			base.SetItem(index, item);
+			item.Database = this.parent;
+		}
+
+		/// <summary>
+		/// Every removed object loses this database as its owner.
+		/// </summary>
+		protected override void ClearItems()
+		{
+			foreach (DatabaseObject item in this)
+				item.Database = null;
+			base.ClearItems();
 		}
 
 		#endregion

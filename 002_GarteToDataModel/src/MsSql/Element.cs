@@ -119,11 +119,13 @@ namespace GarteTo.DataModel.MsSql
 		}
 
 		/// <summary>
-		/// Must run before a fresh sort, since SortByDependence skips any element already numbered.
+		/// Must run before a fresh sort, since SortByDependence skips any element already numbered;
+		/// it also clears the mark that a sort stopped by a cycle left.
 		/// </summary>
 		internal void ResetDependenceOrder()
 		{
 			dependenceOrder = -1;
+			inSort = false;
 			foreach (Element element in GetSubElements())
 				element.ResetDependenceOrder();
 		}

@@ -98,7 +98,7 @@ namespace GarteTo.DataModel.MsSql
         private Permission GetPermission(ISecurable securable)
         {
             foreach (Permission permission in Items)
-                if (permission.Securable == securable)
+                if (permission.Securable.FullName == securable.FullName)
                     return permission;
             return null;
         }

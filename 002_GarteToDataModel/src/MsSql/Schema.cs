@@ -50,9 +50,10 @@ namespace GarteTo.DataModel.MsSql
 			if (schema == null)
 				return false;
 
-			// Owner is dereferenced without a null check, so both schemas are expected to have an
-			// owner when compared; a null argument returns false.
-			return Name == schema.Name && Owner.IsEqualsTo(schema.Owner);
+			// Two missing owners are equal; one missing owner is a difference. A null argument
+			// returns false.
+			return Name == schema.Name &&
+				(Owner == null || schema.Owner == null ? Owner == schema.Owner : Owner.IsEqualsTo(schema.Owner));
 		}
 	}
 }

@@ -13,7 +13,8 @@ namespace GarteTo.DataModel.Serialization
 		{
 		}
 
-		private static Hashtable typesList = new Hashtable();
+		// Synchronized, so that models loaded on several threads at once share the cache.
+		private static Hashtable typesList = Hashtable.Synchronized(new Hashtable());
 
 
 		/// <summary>
@@ -52,7 +53,7 @@ namespace GarteTo.DataModel.Serialization
 
 			Type type = FindTypeInternal(typeName);
 			if (type != null)
-				typesList.Add(typeName, type);
+				typesList[typeName] = type;
 
 			return type;
 		}

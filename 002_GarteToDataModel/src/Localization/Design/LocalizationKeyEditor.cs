@@ -28,13 +28,15 @@ namespace GarteTo.DataModel.Localization.Design
                 
                 if (service != null)
                 {
-                    LocalizationKeyEditorForm form = new LocalizationKeyEditorForm();
-                    // The edited value must be a string or null; any other type makes this cast
-                    // throw.
-                    form.Key = (string)value;
-                    if (form.ShowDialog() == DialogResult.OK)
+                    using (LocalizationKeyEditorForm form = new LocalizationKeyEditorForm())
                     {
-                        returnValue = form.Key;
+                        // The edited value must be a string or null; any other type makes this cast
+                        // throw.
+                        form.Key = (string)value;
+                        if (form.ShowDialog() == DialogResult.OK)
+                        {
+                            returnValue = form.Key;
+                        }
                     }
                 }
             }

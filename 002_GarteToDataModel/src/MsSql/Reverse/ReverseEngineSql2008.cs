@@ -45,11 +45,12 @@ SELECT
 FROM 		sys.objects			            AS  a
   	JOIN	sys.spatial_indexes		        AS  b	ON ( b.[object_id] = a.[object_id] )
 	JOIN 	sys.spatial_index_tessellations	AS  c	ON ( c.[object_id] = a.[object_id] AND c.index_id = b.index_id )
-	JOIN	sys.stats			            AS  d 	ON ( d.[object_id] = a.[object_id] )
+	JOIN	sys.stats			            AS  d 	ON ( d.[object_id] = a.[object_id] AND d.stats_id = b.index_id )
 	JOIN	sys.index_columns		        AS  e	ON ( e.[object_id] = a.[object_id] AND e.index_id = b.index_id )
 	JOIN	sys.columns			            AS  f	ON ( f.[object_id] = a.[object_id] AND f.column_id = e.column_id )
 	JOIN	sys.schemas			            AS  g   ON ( g.schema_id = a.schema_id )
 WHERE a.[type] = 'V' OR a.[type] = 'U'
+ORDER BY g.name, a.name, b.name, e.key_ordinal
 ";
             string currTableSchema = "";
             string currTableName = "";
@@ -122,8 +123,8 @@ order by [Schema], [Name], [paramId]";
             using (IDataReader reader = CreateReader(Sql))
                 while (reader.Read())
                 {
-                    // The function is looked up by name alone, without its schema.
-                    TextFunction funcBase = database.Objects.GetElement<TextFunction>((string)reader["Name"]);
+                    // The function is looked up by its schema and name.
+                    TextFunction funcBase = database.Objects.GetObject<TextFunction>((string)reader["Schema"], (string)reader["Name"]);
                     XmlSchemaCollection xmlSchemaCollection = null;
                     if (reader["xml_collection"] != System.DBNull.Value)
                         xmlSchemaCollection = (XmlSchemaCollection)FindObject((string)reader["schema_name_xml_collection"], (string)reader["xml_collection"], null);
@@ -889,7 +890,7 @@ join sys.schemas s on s.schema_id = o.schema_id
 join sys.schemas s1 on s1.schema_id = o1.schema_id
 left outer join sys.columns c on (c.object_id = o1.object_id) and (c.column_id = d.referenced_minor_id)
 left outer join sys.columns c1 on (c1.object_id = o.object_id) and (c1.column_id = d.column_id)
-WHERE o.parent_object_id IS NULL
+WHERE o.parent_object_id = 0
 order by object_name, ref_object_name";
         }
 

@@ -81,13 +81,12 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
         }
 
         /// <summary>
-        /// Uses level1type FUNCTION even for subclasses that override GetObjectTypeName.
+        /// The level1type is the object type that GetObjectTypeName gives (FUNCTION, PROCEDURE).
         /// </summary>
         internal override string GetExtendedPropertyDefinition(bool isNewObject)
         {
             FunctionBase fn = (FunctionBase)(isNewObject ? NewObject : OldObject);
-            return "@level0type = N'SCHEMA', @level0name = N'" + fn.Schema.Name +
-                "', @level1type = N'FUNCTION', @level1name = N'" + fn.Name + "'";
+            return GetSchemaLevels(fn.Schema.Name, GetObjectTypeName(), fn.Name);
         }
 
         protected override SynchronizerState GetStateAccordingAlterRealization()

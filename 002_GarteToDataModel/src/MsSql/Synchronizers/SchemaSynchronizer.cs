@@ -7,8 +7,6 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 	{
 		internal override bool IsObjectEquals()
 		{
-			if (NewObject.Owner == null || OldObject.Owner == null)
-				return NewObject.Owner == OldObject.Owner;
 			return NewObject.IsEqualsTo(OldObject);
 		}
 

@@ -11,11 +11,5 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 		{
 			return "OBJECT ::";
 		}
-
-		internal override string GetExtendedPropertyDefinition(bool isNewObject)
-		{
-			StoredProcedure procedure = isNewObject ? NewObject : OldObject;
-			return GetSchemaLevels(procedure.Schema.Name, "PROCEDURE", procedure.Name);
-		}
 	}
 }

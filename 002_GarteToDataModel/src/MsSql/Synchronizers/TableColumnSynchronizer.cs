@@ -167,9 +167,8 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
         internal override string GetExtendedPropertyDefinition(bool isNewObject)
         {
             var col = isNewObject ? NewObject : OldObject;
-            return "@level0type = N'SCHEMA', @level0name = N'" + col.Owner.Schema.Name +
-                "', @level1type = N'TABLE', @level1name = N'" + col.Owner.Name +
-                "', @level2type = N'COLUMN', @level2name = N'" + col.Name + "'";
+            return GetSchemaLevels(col.Owner.Schema.Name, "TABLE", col.Owner.Name) +
+                ", @level2type = N'COLUMN', @level2name = N'" + col.Name.Replace("'", "''") + "'";
         }
     }
 

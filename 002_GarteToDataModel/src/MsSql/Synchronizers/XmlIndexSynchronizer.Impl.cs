@@ -86,6 +86,8 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
 			// Index name and table are not compared here; a rename is expected to be handled by
 			// the base synchronizer.
 			return
+				this.NewObject.Primary == this.OldObject.Primary &&
+				this.NewObject.IndexType == this.OldObject.IndexType &&
 				this.NewObject.AllowPageLocks == this.OldObject.AllowPageLocks &&
 				this.NewObject.AllowRowLock == this.OldObject.AllowRowLock &&
 				this.NewObject.FillFactor == this.OldObject.FillFactor &&

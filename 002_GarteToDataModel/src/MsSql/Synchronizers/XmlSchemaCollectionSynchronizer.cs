@@ -43,8 +43,7 @@ namespace GarteTo.DataModel.MsSql.Synchronizers
         internal override string GetExtendedPropertyDefinition(bool isNewObject)
         {
             var col = isNewObject ? NewObject : OldObject;
-            return "@level0type = N'SCHEMA', @level0name = N'" + col.Schema.Name + 
-                "', @level1type = N'XML SCHEMA COLLECTION', @level1name = N'" + col.Name + "'";
+            return GetSchemaLevels(col.Schema.Name, "XML SCHEMA COLLECTION", col.Name);
         }
 
         /// <summary>
