@@ -59,7 +59,7 @@ namespace GarteTo.DataModel.LinqToSql
             }
             if (type == typeof(char[]))
             {
-                return new DataType.Char { MaxSize = 0xfa0 };
+                return new DataType.Char { MaxSize = 4000 };
             }
             if ((type == typeof(DateTime)) || (type == typeof(DateTime?)))
             {
@@ -67,8 +67,7 @@ namespace GarteTo.DataModel.LinqToSql
             }
             if ((type == typeof(decimal)) || (type == typeof(decimal?)))
             {
-                // Here 0x1d is 29, so the type is decimal(29,4).
-                return new DataType.Decimal(0x1d, 4);
+                return new DataType.Decimal(29, 4);
             }
             if ((type == typeof(double)) || (type == typeof(double?)))
             {
@@ -101,7 +100,7 @@ namespace GarteTo.DataModel.LinqToSql
                 return new DataType.Int();
             }
             // TimeSpan is stored as BigInt, the same as long.
-            if (((type == typeof(long)) || (type == typeof(TimeSpan))) || (((type == typeof(long?)) || (type == typeof(TimeSpan?))) || (type == typeof(long?))))
+            if ((type == typeof(long)) || (type == typeof(TimeSpan)) || (type == typeof(long?)) || (type == typeof(TimeSpan?)))
             {
                 return new DataType.BigInt();
             }
@@ -117,15 +116,15 @@ namespace GarteTo.DataModel.LinqToSql
             }
             if (type == typeof(string))
             {
-                return new DataType.NVarChar { MaxSize = 0xfa0 };
+                return new DataType.NVarChar { MaxSize = 4000 };
             }
             if (type == typeof(byte[]))
             {
-                return new DataType.VarBinary { MaxSize = 0x1f40 };
+                return new DataType.VarBinary { MaxSize = 8000 };
             }
             if (type == typeof(Binary))
             {
-                return new DataType.Binary { MaxSize = 0xfa0 };
+                return new DataType.Binary { MaxSize = 4000 };
             }
             if (type == typeof(XElement))
             {

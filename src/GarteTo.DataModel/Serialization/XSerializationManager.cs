@@ -74,8 +74,7 @@ namespace GarteTo.DataModel.Serialization
 			MemoryStream stream = new MemoryStream();
 			Write(target, stream);
 
-			ZipBuffer zipBuffer = new ZipBuffer(stream.ToArray(), CompressionMode.Compress);
-			return zipBuffer;
+			return new ZipBuffer(stream.ToArray(), CompressionMode.Compress);
 		}
 
 		private static XmlTextReader CreateReader(XmlTextReader reader)
@@ -292,8 +291,7 @@ namespace GarteTo.DataModel.Serialization
 		public object Deserialize(XmlReader reader)
 		{
 			ReadElement(reader);
-			object result = DeserializeObject(reader);
-			return result;
+			return DeserializeObject(reader);
 		}
 	}
 }

@@ -22,8 +22,8 @@ namespace GarteTo.DataModel.Localization.Design
 		{
 			if (destinationType == typeof(InstanceDescriptor))
 			{
-				LocalizationBindCollection rsbcoll = (LocalizationBindCollection)value;
-				Type type = rsbcoll.GetType();
+				LocalizationBindCollection collection = (LocalizationBindCollection)value;
+				Type type = collection.GetType();
 
 				// Needs a public constructor taking the provider and an IList; otherwise the
 				// descriptor gets a null member.
@@ -31,11 +31,11 @@ namespace GarteTo.DataModel.Localization.Design
 
 				// Copies the items into an array so the generated code passes a plain list
 				// literal.
-				LocalizationBind[] rsbarr = new LocalizationBind[rsbcoll.Count];
-				for (int i=0; i<rsbcoll.Count; i++)
-					rsbarr[i] = rsbcoll[i];
+				LocalizationBind[] binds = new LocalizationBind[collection.Count];
+				for (int i=0; i<collection.Count; i++)
+					binds[i] = collection[i];
 
-				object[] args = new object[2] {rsbcoll.Provider, rsbarr};
+				object[] args = new object[2] {collection.Provider, binds};
 
 				// The true flag marks the arguments as a complete description, so no further
 				// property assignments are generated.
